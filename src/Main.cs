@@ -53,6 +53,10 @@ namespace ExamplePlugin
             // Replaces the client's outgoing queue with this plugin's QueueSystem, so every queued
             // chat line from here on is paced by it.
             Host.Client.QueueSystem = new QueueSystem(); //initialize the queue system provided in this example
+            Host.Client.HandleSocketData += new SocketDataCallback(Client_HandleSocketData);
+            Host.Client.HandleBattleNetChatEvents += new ChatEventCallback(Client_HandleBattleNetChatEvents);
+            SID_PING = new ParseCallback(Bnet_Handle_0x25);
+            Host.Client.RegisterParseCallback(BattleNetPacketID.Ping, SID_PING);
 
             // One handler serves both menu entries. myMenus_Click tells them apart by the clicked
             // item's Name.

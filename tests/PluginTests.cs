@@ -104,4 +104,37 @@ public class PluginTests : IDisposable
         PumpUntilSent(2, 300);
         Assert.Single(host.Client.Outgoing);
     }
+
+    [Fact]
+    public void AuthInfoOnBnetShowsLineAndForm1()
+    {
+        host.Client.Receive(0x51, new byte[0]);
+        host.Client.Receive(0x50, new byte[0], ServiceType.BNFTP);
+        Assert.DoesNotContain("[AntiqueWhite] The 0x50 packet has been received...", host.ChatLog);
+        Assert.Empty(Application.OpenForms.OfType<Form1>());
+        host.Client.Receive(0x50, new byte[0]);
+        Assert.Contains("[AntiqueWhite] The 0x50 packet has been received...", host.ChatLog);
+        Form1 form = Application.OpenForms.OfType<Form1>().Single();
+        Assert.True(form.Visible);
+        form.Close();
+    }
+
+    [Fact]
+    public void PingIsAnsweredWithItsValue()
+    {
+        host.Client.Receive(0x25, new byte[] { 0x78, 0x56, 0x34, 0x12 });
+        Assert.Contains("[Green] 0x25", host.ChatLog);
+        Assert.Equal(new[] { "0x25 78-56-34-12" }, host.Client.Outgoing);
+    }
+
+    [Fact]
+    public void ChatEventsShowTheirUsers()
+    {
+        int before = host.ChatLog.Count;
+        host.Client.RaiseChatEvent(BattleNetChatEventID.EID_JOIN, new UserItem(new BattleNetFormatUser("Alice")));
+        host.Client.RaiseChatEvent(BattleNetChatEventID.EID_CHANNEL, new UserItem(new BattleNetFormatUser("Bob")), "Op Room");
+        host.Client.RaiseChatEvent(BattleNetChatEventID.EID_WHISPER, new BattleNetFormatUser("Carol"), "hi");
+        host.Client.RaiseChatEvent(BattleNetChatEventID.EID_ERROR, "failed");
+        Assert.Equal(new[] { "[Orange] Alice", "[Olive] Username: Bob <> Op Room", "[Olive] Username: Carol <> hi" }, host.ChatLog.Skip(before));
+    }
 }
