@@ -225,6 +225,9 @@ namespace ExamplePlugin
             //you can also add removing features upon the UnloadPlugin event, if you'd like everything to happen in one spot
             Host.RemoveListView(myTP); //removes our listview
             Host.RemovePluginMenu(myMenu); //removes our plugin menu
+            Host.UserDatabase.HandleDatabaseMessage -= new UserDatabaseList.DelDatabaseHandle(UserDatabase_HandleDatabaseMessage);
+            Host.Client.HandleSocketData -= new SocketDataCallback(Client_HandleSocketData);
+            Host.Client.HandleBattleNetChatEvents -= new ChatEventCallback(Client_HandleBattleNetChatEvents);
             Host.UnloadPlugin(); // removes myself
 
         }
